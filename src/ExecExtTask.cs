@@ -1,0 +1,50 @@
+using System;
+using System.Text;
+using NAnt.Core;
+using NAnt.Core.Attributes;
+using NAnt.Core.Tasks;
+using NAnt.Core.Types;
+
+namespace CustomNantTasks
+{
+    /// <summary>
+    /// Runs the program itself so its standard output can be stored in a build property; the base
+    /// task's own execution is replaced.
+    /// </summary>
+    [TaskName("execExt")]
+    public class ExecExtTask : ExecTask
+    {
+        private string s;
+
+        [TaskAttribute("property", Required = false)]
+        public string OutProperty
+        {
+            get { return s; }
+            set { s = value; }
+        }
+
+        protected override void ExecuteTask()
+        {
+            Console.WriteLine("[execExt]");
+            var sb = new StringBuilder();
+
+            foreach (Argument argument in Arguments)
+            {
+                sb.AppendFormat("{0} ", argument.Value);
+            }
+
+            Console.WriteLine(string.Format("   Command: {0} {1}", ProgramFileName, sb));
+            var psi = new System.Diagnostics.ProcessStartInfo(ProgramFileName, sb.ToString());
+            psi.UseShellExecute = false;
+            psi.RedirectStandardOutput = true;
+            psi.RedirectStandardInput = true;
+            psi.RedirectStandardError = true;
+            var p = System.Diagnostics.Process.Start(psi);
+            var result = p.StandardOutput.ReadToEnd();
+            Console.WriteLine(result);
+            // Only standard output is read and stored; standard error is redirected but never
+            // read. An empty output still sets the property.
+            Properties[OutProperty] = result;
+        }
+    }
+}

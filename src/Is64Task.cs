@@ -1,0 +1,28 @@
+using System;
+using CustomNantTasks.DataModel;
+using NAnt.Core;
+using NAnt.Core.Attributes;
+using Evrano.Common.Helpers.System;
+using Environment = System.Environment;
+
+namespace CustomNantTasks
+{
+    [TaskName("System.Is64")]
+    public class Is64Task : Task
+    {
+        private string s;
+
+        [TaskAttribute("property", Required = true)]
+        public string OutProperty
+        {
+            get { return s; }
+            set { s = value; }
+        }
+
+        protected override void ExecuteTask()
+        {
+            // Stores "true" or "false" in lower case, for use in build conditions.
+            Properties[OutProperty] = SystemHelpers.InternalCheckIsWow64().ToString().ToLower();
+        }
+    }
+}
