@@ -57,7 +57,7 @@ namespace CustomNantTasks{
                 // otherwise.
                 var checkout2 = depends.checkouts.FirstOrDefault(x => x.key == this.Key) ?? depends.checkouts.FirstOrDefault(x => x.key == "all");
                 if (checkout2 == null){
-                    throw new InvalidOperationException(string.Format("Checkouts section with key '{0}' or key 'all' not found for project '{1}'", Key, pi.name));
+                    throw new InvalidOperationException(string.Format("Checkouts section with key '{0}' or key 'all' not found for project '{1}'", Key, depends.name));
                 }
                 foreach (var path in checkout2.path){
                     // Dependency paths use the dependency's own customBranchName, not
