@@ -162,7 +162,7 @@ namespace CustomNantTasks
                 UpdateVersionInFile(assemblyInfo, newVersion);
             }
 
-            ExecCommit(finalCommitPaths.ToString(), GetCommitMessage(newVersion));
+            if (checkoutPaths.Count > 0) ExecCommit(finalCommitPaths.ToString(), GetCommitMessage(newVersion));
         }
 
         protected static string GetCommitMessage(string newVersion)

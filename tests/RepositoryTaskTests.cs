@@ -127,8 +127,10 @@ namespace CustomNantTasks.Tests
         }
 
         [Fact]
-        public void CreateTagRaisesTheVersionThenTagsBothProjects()
+        public void CreateTagRaisesTheVersionThenTagsBothProjectsWhenOneHasNoLibs()
         {
+            Write("core.xml", CoreInfo.Replace("<libset checkoutPath=\"lib\"><lib>Core.Lib</lib></libset>", ""));
+            Run("svnmucc", "put -m edit " + dir + "/core.xml " + url + "Core/trunk/Info/projectInfo.xml");
             SvnBuild("<createTag SVN incrementParam=\"0\" onlyProjectInfo=\"false\"/>");
             const string version = "00001.00000.00000.00001";
             var app = Svn("cat " + url + "App/trunk/Info/projectInfo.xml");
@@ -136,7 +138,7 @@ namespace CustomNantTasks.Tests
             Assert.Contains("<project name=\"Core\" version=\"" + version + "\"", app);
             Assert.Contains("version=\"" + version + "\"", Svn("cat " + url + "Core/trunk/Info/projectInfo.xml"));
             Assert.Contains("AssemblyFileVersion(\"" + version + "\")", Svn("cat " + url + "App/trunk/lib/App.Lib/AssemblyInfo.cs"));
-            Assert.Contains("AssemblyVersion(\"" + version + "\")", Svn("cat " + url + "Core/trunk/lib/Core.Lib/AssemblyInfo.cs"));
+            Assert.Equal(AssemblyInfo, Svn("cat " + url + "Core/trunk/lib/Core.Lib/AssemblyInfo.cs"));
             Assert.NotNull(Svn("cat " + url + "App/tags/" + version + "/Info/projectInfo.xml"));
             Assert.NotNull(Svn("cat " + url + "Core/tags/" + version + "/Info/projectInfo.xml"));
         }
