@@ -219,6 +219,7 @@ namespace CustomNantTasks {
       // Blocks the build until the dialog closes; closing it by Cancel or the window button leaves
       // the properties unchanged.
       dialog.ShowDialog();
+      dialog.Dispose();
     }
 
     private void cancelBtn_Click(object sender, System.EventArgs e) {

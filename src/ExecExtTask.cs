@@ -39,12 +39,25 @@ namespace CustomNantTasks
             psi.RedirectStandardOutput = true;
             psi.RedirectStandardInput = true;
             psi.RedirectStandardError = true;
-            var p = System.Diagnostics.Process.Start(psi);
-            var result = p.StandardOutput.ReadToEnd();
-            Console.WriteLine(result);
-            // Only standard output is read and stored; standard error is redirected but never
-            // read. An empty output still sets the property.
-            Properties[OutProperty] = result;
+            using (var p = System.Diagnostics.Process.Start(psi))
+            {
+                // The child gets no input, and its standard error is read and dropped so that a full
+                // pipe cannot block it.
+                p.StandardInput.Close();
+                p.BeginErrorReadLine();
+                var result = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                Console.WriteLine(result);
+                // Only standard output is stored. An empty output still sets the property.
+                if (OutProperty != null)
+                {
+                    Properties[OutProperty] = result;
+                }
+                if (p.ExitCode != 0)
+                {
+                    throw new InvalidOperationException(string.Format("External program failed: {0} (return code was {1})", ProgramFileName, p.ExitCode));
+                }
+            }
         }
     }
 }

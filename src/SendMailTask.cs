@@ -28,23 +28,28 @@ namespace CustomNantTasks {
 
     protected override void ExecuteTask() {
       Log(NAnt.Core.Level.Info, "Sending mail message.");
-      MailMessage msg = new MailMessage(From, ToList);
+      // The message, its attachments (Mono's message does not dispose them) and the client are
+      // disposed, closing the files and the connection, whether or not the send succeeds.
+      using (MailMessage msg = new MailMessage(From, ToList))
+      using (msg.Attachments) {
 
-      msg.Body = Message;
-      msg.Subject = Subject;
+        msg.Body = Message;
+        msg.Subject = Subject;
 
-      // Each attachment is added by file path; a missing file throws here, before anything is
-      // sent.
-      foreach (string file in Attachments.FileNames) {
-        Log(NAnt.Core.Level.Info, "Adding attachment: " + file);
-        msg.Attachments.Add(new Attachment(file));
+        // Each attachment is added by file path; a missing file throws here, before anything is
+        // sent.
+        foreach (string file in Attachments.FileNames) {
+          Log(NAnt.Core.Level.Info, "Adding attachment: " + file);
+          msg.Attachments.Add(new Attachment(file));
+        }
+
+        using (SmtpClient client = new SmtpClient(Mailhost)) {
+          ICredentialsByHost credInfo = new NetworkCredential(userName, password);
+          client.Credentials = credInfo;
+          // Sends synchronously; any SMTP or authentication error surfaces as a build failure.
+          client.Send(msg);
+        }
       }
-
-      SmtpClient client = new SmtpClient(Mailhost);
-      ICredentialsByHost credInfo = new NetworkCredential(userName, password);
-      client.Credentials = credInfo;
-      // Sends synchronously; any SMTP or authentication error surfaces as a build failure.
-      client.Send(msg);
 
       Log(NAnt.Core.Level.Info, "Send mail message completed.");
     }

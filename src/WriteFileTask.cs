@@ -36,8 +36,8 @@ namespace CustomNantTasks {
     protected override void ExecuteTask()
     {
       // The encoding is looked up by its name, such as "utf-8"; an unknown name throws before the
-      // file is opened.
-      var encoding = Encoding.GetEncoding(FileEncoding);
+      // file is opened. With no name the file is UTF-8 without a byte order mark.
+      var encoding = FileEncoding == null ? new UTF8Encoding(false) : Encoding.GetEncoding(FileEncoding);
 
       // The append flag false truncates an existing file.
       using (var sw = new StreamWriter(FileName, false, encoding))

@@ -70,10 +70,11 @@ namespace CustomNantTasks.Tests
         [Fact]
         public void WriteFileWritesTheMessageInTheEncoding()
         {
-            var build = TestBuild.Run("<writeFile file=\"$dir/out.txt\" message=\"Grüße\" encoding=\"utf-16\"/>");
+            var build = TestBuild.Run("<writeFile file=\"$dir/out.txt\" message=\"Grüße\" encoding=\"utf-16\"/><writeFile file=\"$dir/plain.txt\" message=\"Grüße\"/>");
             var bytes = File.ReadAllBytes(Path.Combine(build.Dir, "out.txt"));
             Assert.Equal(Encoding.Unicode.GetPreamble(), new[] {bytes[0], bytes[1]});
             Assert.Equal("Grüße", File.ReadAllText(Path.Combine(build.Dir, "out.txt"), Encoding.Unicode));
+            Assert.Equal(Encoding.UTF8.GetBytes("Grüße"), File.ReadAllBytes(Path.Combine(build.Dir, "plain.txt")));
         }
 
         [Fact]
@@ -103,8 +104,14 @@ namespace CustomNantTasks.Tests
         [Fact]
         public void ExecExtStoresTheProgramsOutput()
         {
-            var build = TestBuild.Run("<execExt program=\"echo\" property=\"out\"><arg value=\"hello\"/><arg value=\"world\"/></execExt>");
+            var build = TestBuild.Run("<execExt program=\"echo\" property=\"out\"><arg value=\"hello\"/><arg value=\"world\"/></execExt><execExt program=\"true\"/>");
             Assert.Equal("hello world\n", build["out"]);
+
+            // A child that fills its standard error pipe, then reads its input to the end.
+            build = new TestBuild("<execExt program=\"sh\" property=\"out\"><arg value=\"$dir/noisy.sh\"/></execExt>");
+            File.WriteAllText(Path.Combine(build.Dir, "noisy.sh"), "head -c 200000 /dev/zero >&2\ncat\necho done\n");
+            Assert.True(System.Threading.Tasks.Task.Run(() => build.Run()).Wait(TimeSpan.FromSeconds(30)));
+            Assert.Equal("done\n", build["out"]);
         }
 
         [Fact]

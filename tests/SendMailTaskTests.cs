@@ -39,6 +39,7 @@ namespace CustomNantTasks.Tests
         private string Received()
         {
             server.Kill();
+            server.WaitForExit();
             return server.StandardOutput.ReadToEnd();
         }
 
@@ -60,6 +61,8 @@ namespace CustomNantTasks.Tests
             Assert.Contains("Subject: Build done", received);
             Assert.Contains("\nAll green", received);
             Assert.Contains("filename=report.txt", received);
+            // The attachment's file is closed: no other handle shares it.
+            File.Open(Path.Combine(build.Dir, "report.txt"), FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
         }
 
         [Fact]
