@@ -14,13 +14,13 @@ namespace CustomNantTasks
     [TaskName("execExt")]
     public class ExecExtTask : ExecTask
     {
-        private string s;
+        private string outProperty;
 
         [TaskAttribute("property", Required = false)]
         public string OutProperty
         {
-            get { return s; }
-            set { s = value; }
+            get { return outProperty; }
+            set { outProperty = value; }
         }
 
         protected override void ExecuteTask()

@@ -14,41 +14,41 @@ namespace CustomNantTasks
     [TaskName("findFileByCondition")]
     public class FindFileByCondition : Task
     {
-        private string t;
+        private string baseDirectory;
 
-        private string u;
+        private string fileSearchMode;
 
-        private string v;
+        private string fileMask;
 
-        private string w;
+        private string resultProperty;
 
         [TaskAttribute("baseDir", Required = true)]
         public string BaseDirectory
         {
-            get { return t; }
-            set { t = value; }
+            get { return baseDirectory; }
+            set { baseDirectory = value; }
         }
 
         [TaskAttribute("mode", Required = true)]
         [StringValidator(AllowEmpty = false, Expression = "lastModified")]
         public string FileSearchMode
         {
-            get { return u; }
-            set { u = value; }
+            get { return fileSearchMode; }
+            set { fileSearchMode = value; }
         }
 
         [TaskAttribute("mask", Required = false)]
         public string FileMask
         {
-            get { return v; }
-            set { v = value; }
+            get { return fileMask; }
+            set { fileMask = value; }
         }
 
         [TaskAttribute("resultProperty", Required = true)]
         public string ResultProperty
         {
-            get { return w; }
-            set { w = value; }
+            get { return resultProperty; }
+            set { resultProperty = value; }
         }
 
         protected override void ExecuteTask()

@@ -10,13 +10,13 @@ namespace CustomNantTasks
     [TaskName("System.Is64")]
     public class Is64Task : Task
     {
-        private string s;
+        private string outProperty;
 
         [TaskAttribute("property", Required = true)]
         public string OutProperty
         {
-            get { return s; }
-            set { s = value; }
+            get { return outProperty; }
+            set { outProperty = value; }
         }
 
         protected override void ExecuteTask()

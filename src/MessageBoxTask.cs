@@ -10,22 +10,22 @@ namespace CustomNantTasks
     [TaskName("messageBox")]
     public class MessageBoxTask : Task
     {
-        private string s;
+        private string caption;
 
-        private string t;
+        private string message;
 
         [TaskAttribute("caption", Required = true)]
         public string Caption
         {
-            get { return s; }
-            set { s = value; }
+            get { return caption; }
+            set { caption = value; }
         }
 
         [TaskAttribute("message", Required = true)]
         public string Message
         {
-            get { return t; }
-            set { t = value; }
+            get { return message; }
+            set { message = value; }
         }
 
         protected override void ExecuteTask()

@@ -146,22 +146,22 @@ namespace CustomNantTasks.IISTasks
     [TaskName("IIS.Version")]
     public class IISVersionTask : Task
     {
-        private string s;
+        private string majorVersionProperty;
 
-        private string t;
+        private string minorVersionProperty;
 
         [TaskAttribute("majorVersionProperty", Required = true)]
         public string MajorVersionProperty
         {
-            get { return s; }
-            set { s = value; }
+            get { return majorVersionProperty; }
+            set { majorVersionProperty = value; }
         }
 
         [TaskAttribute("minorVersionProperty", Required = true)]
         public string MinorVersionProperty
         {
-            get { return t; }
-            set { t = value; }
+            get { return minorVersionProperty; }
+            set { minorVersionProperty = value; }
         }
 
         protected override void ExecuteTask()
