@@ -6,7 +6,7 @@ using Microsoft.Win32;
 
 namespace Evrano.Common.Helpers.IIS
 {
-    public static class IISHelperFacrory
+    public static class IISHelperFactory
     {
         public static IISHelper Create(string serverName)
         {

@@ -14,7 +14,7 @@ namespace CustomNantTasks.IISTasks
             // "." is swapped for the real machine name before the helper is created.
             if (ServerName == ".") ServerName = Environment.MachineName;
 
-            var iisHelper = IISHelperFacrory.Create(ServerName);
+            var iisHelper = IISHelperFactory.Create(ServerName);
 
             Log(Level.Info, "Server name: {0}, IIS version: {1}.", ServerName, iisHelper.Version);
 
@@ -36,7 +36,7 @@ namespace CustomNantTasks.IISTasks
         {
             if (ServerName == ".") ServerName = Environment.MachineName;
 
-            var iisHelper = IISHelperFacrory.Create(ServerName);
+            var iisHelper = IISHelperFactory.Create(ServerName);
             Log(Level.Info, "Server name: {0}, IIS version: {1}.", ServerName, iisHelper.Version);
             iisHelper.ChangeSitePath(SiteName, newPath, newPort);
         }
@@ -77,7 +77,7 @@ namespace CustomNantTasks.IISTasks
             Log(Level.Info, "Configure site. Server:{0}, Name: {1}, Path: {2}, Port: {3}", ServerName, SiteName,
                 siteFileSystemPath, port);
 
-            var iisHelper = IISHelperFacrory.Create(ServerName);
+            var iisHelper = IISHelperFactory.Create(ServerName);
             Log(Level.Info, "Server name: {0}, IIS version: {1}.", ServerName, iisHelper.Version);
             if (iisHelper.CheckSiteExists(SiteName))
             {
@@ -122,7 +122,7 @@ namespace CustomNantTasks.IISTasks
         {
             if (ServerName == ".") ServerName = Environment.MachineName;
 
-            var iisHelper = IISHelperFacrory.Create(ServerName);
+            var iisHelper = IISHelperFactory.Create(ServerName);
             Log(Level.Info, "Server name: {0}, IIS version: {1}.", ServerName, iisHelper.Version);
             var result = iisHelper.CheckSiteExists(SiteName);
             Properties[resultProperty] = result.ToString();
