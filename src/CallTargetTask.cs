@@ -52,13 +52,12 @@ namespace CustomNantTasks{
             if (Verbose)
                 Log(Level.Info, "Following properties can be used inside target:");
             foreach (var param in parameters){
-                var p = param;
-                var name = "param." + p.ParamName;
+                var name = "param." + param.ParamName;
                 if (Verbose)
-                    Log(Level.Info, "\t" + name + ": " + p.Value);
+                    Log(Level.Info, "\t" + name + ": " + param.Value);
                 // Overwrites any existing property of the same name, and the removal below does
                 // not restore it.
-                Properties[name] = p.Value;
+                Properties[name] = param.Value;
             }
 
             // If the target throws, the cleanup loop is skipped and the "param." properties stay
@@ -66,8 +65,7 @@ namespace CustomNantTasks{
             base.ExecuteTask();
 
             foreach (var param in parameters){
-                var p = param;
-                Properties.Remove("param." + p.ParamName);
+                Properties.Remove("param." + param.ParamName);
             }
         }
     }

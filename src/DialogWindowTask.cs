@@ -239,7 +239,7 @@ namespace CustomNantTasks {
         if (!results.Any()) continue;
         var prop = results[0];
         var hasError = field.NotEmpty && string.IsNullOrEmpty(prop.Text);
-        hasErrors = hasErrors ? true : hasError;
+        hasErrors = hasErrors || hasError;
         // A "*" marks an empty required field; it is cleared once filled.
         dialog.Controls.Find(string.Format("errorLbl{0}", field.Label), true)[0].Text = hasError ? "*" : string.Empty;
         Properties[prop.Name] = prop.Text;
