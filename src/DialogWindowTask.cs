@@ -61,7 +61,7 @@ namespace CustomNantTasks {
       private string _resultPropertyName;
       [TaskAttribute("resultPropertyName", Required = true)]
       [StringValidator(AllowEmpty = false)]
-      public string ResultPropertyNameValue
+      public string ResultPropertyName
       {
         get { return _resultPropertyName; }
         set { _resultPropertyName = value; }
@@ -163,7 +163,7 @@ namespace CustomNantTasks {
 
         // The value control is named after the result property so okBtn_Click can find it and use
         // the name as the property key.
-        c.Name = field.ResultPropertyNameValue;
+        c.Name = field.ResultPropertyName;
         c.Location = new Point(l.Width + offsetLabelX + offsetLabelToPropValue, currentY);
         c.Width = valueWidth;
         c.Text = field.Value;
@@ -234,7 +234,7 @@ namespace CustomNantTasks {
     private void okBtn_Click(object sender, System.EventArgs e) {
       var hasErrors = false;
       foreach (var field in Fields) {
-        var results = dialog.Controls.Find(field.ResultPropertyNameValue, true);
+        var results = dialog.Controls.Find(field.ResultPropertyName, true);
         // Fields whose control cannot be found are skipped without validation.
         if (!results.Any()) continue;
         var prop = results[0];
